@@ -277,7 +277,18 @@ namespace BatteryCalibrationTool
             }
             set
             {
-                this.Content = value;
+                if (xmlCurrentNode != null)
+                {
+                    XmlNode textNode = xmlCurrentNode.ChildNodes.Cast<XmlNode>().FirstOrDefault(node => node.NodeType == XmlNodeType.Text);
+                    if (textNode != null)
+                    {
+                        textNode.Value = value;
+                    }
+                    else
+                    {
+                        xmlCurrentNode.AppendChild(xmlDoc.CreateTextNode(value));
+                    }
+                }
             }
         }
 
@@ -1252,6 +1263,10 @@ namespace BatteryCalibrationTool
                         }
                         else
                         {
+                            while (thisGuy.ParentNode != null && thisGuy.ParentNode.NextSibling == null)
+                            {
+                                thisGuy = thisGuy.ParentNode;
+                            }
                             if (thisGuy.ParentNode != null && thisGuy.ParentNode.NextSibling != null)
                             {
                                 thisGuy = thisGuy.ParentNode.NextSibling;
