@@ -4,7 +4,6 @@ using Xunit;
 
 namespace BatteryCalibrationTool.Tests
 {
-    [Collection("Notebook")]
     public class XMLWrapperTests
     {
         private const string Sample = "<r><a i=\"1\" n=\"x\">one</a><b /><a i=\"2\">two<![CDATA[c]]></a></r>";
