@@ -66,8 +66,8 @@ namespace BatteryCalibrationTool.Tests
             Assert.Equal(300, iRSOCValue);
 
             Notebook.Set("battery=0", "temperature=3000", "rsoc=80");
-            batteryCare.GetTemprature(ref dTempratureVlu);
-            batteryCare.GetRSOC(ref iRSOCValue);
+            Assert.False(batteryCare.GetTemprature(ref dTempratureVlu));
+            Assert.False(batteryCare.GetRSOC(ref iRSOCValue));
             Assert.Equal(25.05, dTempratureVlu, 2);
             Assert.Equal(300, iRSOCValue);
         }

@@ -69,11 +69,11 @@ namespace BatteryCalibrationTool.Tests
         [Fact]
         public void ReadsTagsContentsAndAttributes()
         {
-            XMLWrapper xmlWrapper = Load("<r><a i=\"1\" n=\"x\">one</a><e /><c><d>in</d>text</c><a i=\"2\">two</a></r>");
+            XMLWrapper xmlWrapper = Load("<r><a i=\"1\" n=\"x\">one</a><e /><c><d>in</d>text</c><a i=\"2\">two</a><a i=\"5\"></a></r>");
             bool bUpdate = false;
 
             Assert.Equal("r", xmlWrapper.Tag);
-            Assert.Equal(4, xmlWrapper.NumChildren);
+            Assert.Equal(5, xmlWrapper.NumChildren);
             Assert.Equal(string.Empty, xmlWrapper.GetAttrValue("i"));
             Assert.Equal("text", xmlWrapper.FindChild("c").Content);
             Assert.Equal("<e />", xmlWrapper.GetChild(1).GetXml());
@@ -89,6 +89,8 @@ namespace BatteryCalibrationTool.Tests
 
             Assert.Equal("two", xmlWrapper.GetChildContentsByAttribute("a", "i", "2"));
             Assert.Equal("two", xmlWrapper.GetChildContentsByAttribute("a", "i", "2", ref bUpdate));
+            Assert.True(bUpdate);
+            Assert.Equal(string.Empty, xmlWrapper.GetChildContentsByAttribute("a", "i", "5", ref bUpdate));
             Assert.True(bUpdate);
             Assert.Equal(string.Empty, xmlWrapper.GetChildContentsByAttribute("a", "i", "3", ref bUpdate));
             Assert.False(bUpdate);
@@ -121,13 +123,15 @@ namespace BatteryCalibrationTool.Tests
             Assert.Equal("<s m=\"1\" k=\"w\"><first>0</first><x>changed</x><b><c />added</b><last id=\"9\">9</last><t><u id=\"7\" /></t></s>",
                 xmlWrapper.GetXml());
 
-            XMLWrapper records = Load("<r><a id=\"1\" /><a><id>2</id></a><a id=\"3\" /></r>");
+            XMLWrapper records = Load("<r><a id=\"1\">x</a>text<a><id>2</id></a><a id=\"2\" /><a id=\"3\" /><a id=\"4\" /></r>");
             int index = 0;
             Assert.True(records.DeleteChild("id", "2"));
+            Assert.Equal("<r><a id=\"1\">x</a>text<a id=\"3\" /><a id=\"4\" /></r>", records.GetXml());
             Assert.True(records.DeleteChild("id", "3", ref index));
-            Assert.Equal(2, index);
-            records.DeleteLastChild();
-            Assert.Equal("<r><a /></r>", records.GetXml());
+            Assert.Equal(3, index);
+            Assert.True(records.DeleteLastChild());
+            Assert.True(records.DeleteCurrentNodeLastChild());
+            Assert.Equal("<r><a id=\"1\">x</a></r>", records.GetXml());
             Assert.True(records.FirstChild2());
             Assert.True(records.ClearCurrentChild());
             Assert.Equal(0, records.NumChildren);
@@ -163,7 +167,7 @@ namespace BatteryCalibrationTool.Tests
         [Fact]
         public void SearchForAttribute2SearchesTheWholeTree()
         {
-            XMLWrapper xmlWrapper = Load("<r><a><b><c /></b></a><d k=\"v\" /></r>");
+            XMLWrapper xmlWrapper = Load("<r><a><b><c /></b></a><d /><d k=\"v\" /></r>");
 
             Assert.False(xmlWrapper.SearchForAttribute2(null, "d", "k", "w"));
             Assert.True(xmlWrapper.SearchForAttribute2(null, "d", "k", "v"));

@@ -463,13 +463,14 @@ namespace BatteryCalibrationTool
         /// <returns>result</returns>
         public bool GetTemprature(ref double dTempratureVlu)
         {
-            bool bRet = true;
+            bool bRet = false;
             byte[] bytearray = new byte[255];
             byte[] byteIndex = new byte[2] { 0x02, 0x00 };
 
             bool isSuccess = this.GetSpecificIndexInfo(byteIndex, out bytearray);
             if (isSuccess)
             {
+                bRet = true;
                 int iValue = (bytearray[4] << 8 | 0xFF) & (bytearray[3] | 0xFF00);
                 dTempratureVlu = iValue / 10.0 - 273.15;
             }
@@ -483,13 +484,14 @@ namespace BatteryCalibrationTool
         /// <returns>result</returns>
         public bool GetRSOC(ref int iRSOCValue)
         {
-            bool bRet = true;
+            bool bRet = false;
             byte[] bytearray = new byte[255];
             byte[] byteIndex = new byte[2] { 0x03, 0x00 };
 
             bool isSuccess = this.GetSpecificIndexInfo(byteIndex, out bytearray);
             if (isSuccess)
             {
+                bRet = true;
                 iRSOCValue = (bytearray[4] << 8 | 0xFF) & (bytearray[3] | 0xFF00);
             }
             return bRet;

@@ -1090,7 +1090,8 @@ namespace BatteryCalibrationTool
                 if (count > 0)
                 {
                     XmlNode lastNode = xmlDoc.DocumentElement.ChildNodes.Item(count - 1);
-                    lastNode.RemoveAll();
+                    xmlDoc.DocumentElement.RemoveChild(lastNode);
+                    ret = true;
                 }
             }
             return ret;
@@ -1105,7 +1106,8 @@ namespace BatteryCalibrationTool
                 if (count > 0)
                 {
                     XmlNode lastNode = xmlCurrentNode.ChildNodes.Item(count - 1);
-                    lastNode.RemoveAll();
+                    xmlCurrentNode.RemoveChild(lastNode);
+                    ret = true;
                 }
             }
             return ret;
@@ -1125,6 +1127,10 @@ namespace BatteryCalibrationTool
                         //获取结点对象
                         index++;
                         XmlElement xe = node as XmlElement;
+                        if (xe == null)
+                        {
+                            continue;
+                        }
                         //如果结点对象中指定属性等于指定值，remove
                         if (xe.GetAttribute(name).Equals(value))
                         {
@@ -1139,7 +1145,7 @@ namespace BatteryCalibrationTool
                             foreach (XmlNode node1 in childList)
                             {
                                 XmlElement e1 = node1 as XmlElement;
-                                if (e1.Name.Equals(name) && e1.InnerText.Equals(value))
+                                if (e1 != null && e1.Name.Equals(name) && e1.InnerText.Equals(value))
                                 {
                                     mynode.RemoveChild(xe);//删除
                                     ret = true;
@@ -1162,10 +1168,14 @@ namespace BatteryCalibrationTool
                 if (mynode.ChildNodes.Count > 0)
                 {
                     XmlNodeList nodeList = mynode.ChildNodes;
-                    foreach (XmlNode node in nodeList)
+                    foreach (XmlNode node in nodeList.Cast<XmlNode>().ToList())
                     {
                         //获取结点对象
                         XmlElement xe = node as XmlElement;
+                        if (xe == null)
+                        {
+                            continue;
+                        }
                         //如果结点对象中指定属性等于指定值，remove
                         if (xe.GetAttribute(name).Equals(value))
                         {
@@ -1180,7 +1190,7 @@ namespace BatteryCalibrationTool
                             foreach (XmlNode node1 in childList)
                             {
                                 XmlElement e1 = node1 as XmlElement;
-                                if (e1.Name.Equals(name) && e1.InnerText.Equals(value))
+                                if (e1 != null && e1.Name.Equals(name) && e1.InnerText.Equals(value))
                                 {
                                     mynode.RemoveChild(xe);//删除
                                     ret = true;
@@ -1244,7 +1254,7 @@ namespace BatteryCalibrationTool
                 {
                     // See if it matches!?
                     if (thisGuy.Name.ToLowerInvariant() == tag.ToLowerInvariant()
-                        && thisGuy.Attributes[attr].Value == valuePattern)
+                        && thisGuy.Attributes[attr] != null && thisGuy.Attributes[attr].Value == valuePattern)
                     {
                         xmlCurrentNode = thisGuy;
                         ret = true;
@@ -1501,7 +1511,10 @@ namespace BatteryCalibrationTool
                                         break;
                                     }
                                     else if (parse.OuterXml.Contains("/" + childName))
+                                    {
                                         bUpdate = true;
+                                        bFound = true;
+                                    }
                                 }
                                 break;
                             }
