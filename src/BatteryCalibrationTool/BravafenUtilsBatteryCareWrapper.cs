@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Runtime.InteropServices;
-using Microsoft;
 using Microsoft.Win32;
 
 namespace BatteryCalibrationTool
@@ -176,7 +175,6 @@ namespace BatteryCalibrationTool
                         if (IntPtr.Zero != m_DllModule)
                         {
                             IntPtr ptrSuInitialize = GetProcAddress(m_DllModule, "SuInitialize");
-                            IntPtr ptrSuGetLastErrorCode = GetProcAddress(m_DllModule, "SuGetLastErrorCode");
                             IntPtr ptrSuGetMachineIDEx = GetProcAddress(m_DllModule, "SuGetMachineIDEx");
                             IntPtr ptrSuDetach = GetProcAddress(m_DllModule, "SuDetach");
                             IntPtr ptrSuIsSupportedFunction = GetProcAddress(m_DllModule, "SuIsSupportedFunction");
@@ -309,7 +307,6 @@ namespace BatteryCalibrationTool
         public enBatteryCareResult GetBatteryCareResult()
         {
             enBatteryCareResult bRet = enBatteryCareResult.Fail;
-            SuCDType stSuCDTypeBatteryCare = new SuCDType(0, 1, 368, 110);
             SuCDType stSuCDTypeBatteryCareResult = new SuCDType(0, 1, 368, 111);
             if (m_bIntialed)
             {
@@ -338,7 +335,6 @@ namespace BatteryCalibrationTool
         {
             enCallBatteryCare bRet = enCallBatteryCare.OtherFail;
             SuCDType stSuCDTypeBatteryCare = new SuCDType(0, 1, 368, 110);
-            SuCDType stSuCDTypeBatteryCareResult = new SuCDType(0, 1, 368, 111);
             if (m_bIntialed)
             {
                 byte[] byteArray = new byte[1];
@@ -464,11 +460,10 @@ namespace BatteryCalibrationTool
         public bool GetTemprature(ref double dTempratureVlu)
         {
             bool bRet = false;
-            byte[] bytearray = new byte[255];
+            byte[] bytearray;
             byte[] byteIndex = new byte[2] { 0x02, 0x00 };
 
-            bool isSuccess = this.GetSpecificIndexInfo(byteIndex, out bytearray);
-            if (isSuccess)
+            if (this.GetSpecificIndexInfo(byteIndex, out bytearray))
             {
                 bRet = true;
                 int iValue = (bytearray[4] << 8 | 0xFF) & (bytearray[3] | 0xFF00);
@@ -485,11 +480,10 @@ namespace BatteryCalibrationTool
         public bool GetRSOC(ref int iRSOCValue)
         {
             bool bRet = false;
-            byte[] bytearray = new byte[255];
+            byte[] bytearray;
             byte[] byteIndex = new byte[2] { 0x03, 0x00 };
 
-            bool isSuccess = this.GetSpecificIndexInfo(byteIndex, out bytearray);
-            if (isSuccess)
+            if (this.GetSpecificIndexInfo(byteIndex, out bytearray))
             {
                 bRet = true;
                 iRSOCValue = (bytearray[4] << 8 | 0xFF) & (bytearray[3] | 0xFF00);
