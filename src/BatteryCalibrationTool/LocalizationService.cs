@@ -54,9 +54,7 @@ namespace BatteryCalibrationTool
             }
             else
             {
-                object LocalizedValue =
-                    Properties.Resource.ResourceManager.GetObject(ResourceKey, new CultureInfo(LocalizationService.Culture));
-                return LocalizedValue;
+                return Properties.Resource.ResourceManager.GetObject(ResourceKey, new CultureInfo(LocalizationService.Culture));
 
             }
 
@@ -75,9 +73,7 @@ namespace BatteryCalibrationTool
             }
             else
             {
-                object LocalizedValue =
-                    Properties.Resource.ResourceManager.GetObject(resourceKey, new CultureInfo(LocalizationService.Culture));
-                return LocalizedValue;
+                return Properties.Resource.ResourceManager.GetObject(resourceKey, new CultureInfo(LocalizationService.Culture));
             }
 
         }

@@ -156,7 +156,7 @@ namespace BatteryCalibrationTool
 
 
             //Language Path
-            this._langPath = AppDomain.CurrentDomain.BaseDirectory.ToString() + "langregion\\";
+            this._langPath = AppDomain.CurrentDomain.BaseDirectory + "langregion\\";
 
             //set default English path = "langregion" + "\" + "Default" + "en-US".
             this._defaultLangPath = this._langPath + @"Default\en-US";
@@ -528,7 +528,7 @@ namespace BatteryCalibrationTool
                 DirectoryInfo[] subDirInfo = dirInfo.GetDirectories();
                 foreach (DirectoryInfo subDirTemp in subDirInfo)
                 {
-                    if (subDirTemp.Name.ToString().Contains(
+                    if (subDirTemp.Name.Contains(
                         langName.Substring(0, langName.IndexOf('-'))))
                     {
                         MatchedLangName = subDirTemp.Name;

@@ -639,7 +639,7 @@ namespace BatteryCalibrationTool
                     // insert it before the first element. Then save.
                     if (xmlDecl != null)
                     {
-                        string strAll = xmlDoc.InnerXml.ToString();
+                        string strAll = xmlDoc.InnerXml;
                         if (!strAll.Contains("<?xml"))
                             xmlDoc.InsertBefore(xmlDecl, xmlDoc.DocumentElement);
                     }
