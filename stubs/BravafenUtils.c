@@ -96,6 +96,13 @@ int SuCallDriver(SuCDType cdType, unsigned char *buffer)
             buffer[0] = 0;
             break;
         case 154:
+            if (notebook_get("indexbusy") > 0)
+            {
+                /* The controller is busy: it takes no index and answers a nonzero status. */
+                notebook_set("indexbusy", notebook_get("indexbusy") - 1);
+                buffer[0] = 1;
+                break;
+            }
             selectedIndex = buffer[0];
             buffer[0] = 0;
             break;

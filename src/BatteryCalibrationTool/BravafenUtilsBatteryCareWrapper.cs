@@ -167,7 +167,7 @@ namespace BatteryCalibrationTool
                 RegistryKey dllRegKey = Registry.LocalMachine.OpenSubKey(SUDLL_DIR);
                 if (null != dllRegKey)
                 {
-                    string strDllPath = dllRegKey.GetValue(SUDLL_NAME).ToString();
+                    string strDllPath = dllRegKey.GetValue(SUDLL_NAME)?.ToString();
                     dllRegKey.Close();
                     if (null != strDllPath)
                     {
@@ -507,9 +507,10 @@ namespace BatteryCalibrationTool
             {
                 for (int i = 0; i < 5; i++)
                 {
-                    if (SuCallDriver(suCDType_Set, ref byteIndex, 2))
+                    byte[] byteStatus = (byte[])byteIndex.Clone();
+                    if (SuCallDriver(suCDType_Set, ref byteStatus, 2))
                     {
-                        if (byteIndex[0] == 0)
+                        if (byteStatus[0] == 0)
                         {
                             //wait for battery care state changed
                             if (m_ResetEvent.WaitOne(100))

@@ -70,6 +70,10 @@ namespace BatteryCalibrationTool.Tests
             Assert.False(batteryCare.GetRSOC(ref iRSOCValue));
             Assert.Equal(25.05, dTempratureVlu, 2);
             Assert.Equal(300, iRSOCValue);
+
+            Notebook.Set("battery=1", "rsoc=80", "indexbusy=1");
+            Assert.True(batteryCare.GetRSOC(ref iRSOCValue));
+            Assert.Equal(80, iRSOCValue);
         }
 
         [Fact]
