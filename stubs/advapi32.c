@@ -1,9 +1,11 @@
 /*
  * Stand-in for Windows' advapi32.dll, not Windows itself: the token functions that
- * SystemShutDown calls to take the shutdown privilege, which always succeed.
+ * SystemShutDown calls to take the shutdown privilege, which always succeed. The open
+ * process tokens are counted in the simulated notebook's state file as tokens=<count>.
  */
 #include <stdint.h>
 #include <string.h>
+#include "notebook_state.h"
 
 /* The LUID of SeShutdownPrivilege. */
 #define SE_SHUTDOWN_LUID 19
@@ -11,6 +13,7 @@
 int OpenProcessToken(void *process, int desiredAccess, void **token)
 {
     *token = (void *)(intptr_t)1;
+    notebook_set("tokens", notebook_get("tokens") + 1);
     return 1;
 }
 

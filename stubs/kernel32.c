@@ -81,3 +81,14 @@ void *GetCurrentProcess(void)
 {
     return (void *)(intptr_t)-1;
 }
+
+/* Closes the process token that OpenProcessToken in advapi32.c opens, the only handle given out. */
+int CloseHandle(void *handle)
+{
+    if (handle != (void *)(intptr_t)1)
+    {
+        return 0;
+    }
+    notebook_set("tokens", notebook_get("tokens") - 1);
+    return 1;
+}

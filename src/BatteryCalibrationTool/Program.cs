@@ -17,7 +17,7 @@ namespace BatteryCalibrationTool
         /// Entry point
         /// </summary>
         /// <param name="args">"calibrate" to calibrate the battery, nothing for the state only</param>
-        /// <returns>0 when done, 1 when the battery is not calibrated</returns>
+        /// <returns>0 when done, 1 when the battery is not calibrated or Windows refuses to restart</returns>
         static int Main(string[] args)
         {
             LocalizationSupport localizationSupport = new LocalizationSupport();
@@ -55,8 +55,7 @@ namespace BatteryCalibrationTool
                 return 1;
             }
             Print("Restart");
-            SystemShutDown.Reboot();
-            return 0;
+            return SystemShutDown.Reboot() ? 0 : 1;
         }
 
         /// <summary>

@@ -26,6 +26,9 @@ namespace BatteryCalibrationTool
         [DllImport("kernel32.dll", ExactSpelling = true)]
         static extern IntPtr GetCurrentProcess();
 
+        [DllImport("kernel32.dll", ExactSpelling = true, SetLastError = true)]
+        static extern bool CloseHandle(IntPtr handle);
+
         [DllImport("advapi32.dll", ExactSpelling = true, SetLastError = true)]
         static extern bool OpenProcessToken(IntPtr h, int acc, ref IntPtr phtok);
 
@@ -38,78 +41,82 @@ namespace BatteryCalibrationTool
         [DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
         static extern bool ExitWindowsEx(int flg, int rea);
 
-        public static void DoExitWin(int flg)
+        public static bool DoExitWin(int flg)
         {
             TokPriv1Luid tp;
             IntPtr hproc = GetCurrentProcess();
             IntPtr htok = IntPtr.Zero;
             if (!OpenProcessToken(hproc, TOKEN_ADJUST_PRIVILEGES | TOKEN_QUERY, ref htok))
             {
-                return;
+                return false;
             }
             tp.Count = 1;
             tp.Luid = 0;
             tp.Attr = SE_PRIVILEGE_ENABLED;
             if (!LookupPrivilegeValue(null, SE_SHUTDOWN_NAME, ref tp.Luid))
             {
-                return;
+                CloseHandle(htok);
+                return false;
             }
             if (!AdjustTokenPrivileges(htok, false, ref tp, 0, IntPtr.Zero, IntPtr.Zero))
             {
-                return;
+                CloseHandle(htok);
+                return false;
             }
-            ExitWindowsEx(flg, 0);
+            bool bResult = ExitWindowsEx(flg, 0);
+            CloseHandle(htok);
+            return bResult;
         }
 
-        public static void Reboot(bool force)
+        public static bool Reboot(bool force)
         {
             if (force == true)
             {
-                DoExitWin(EWX_FORCE | EWX_REBOOT);
+                return DoExitWin(EWX_FORCE | EWX_REBOOT);
             }
             else
             {
-                DoExitWin(EWX_FORCEIFHUNG | EWX_REBOOT);
+                return DoExitWin(EWX_FORCEIFHUNG | EWX_REBOOT);
             }
         }
 
-        public static void Reboot()
+        public static bool Reboot()
         {
-            Reboot(false);
+            return Reboot(false);
         }
 
-        public static void Shutdown(bool force)
+        public static bool Shutdown(bool force)
         {
             if (force == true)
             {
-                DoExitWin(EWX_FORCE | EWX_SHUTDOWN);
+                return DoExitWin(EWX_FORCE | EWX_SHUTDOWN);
             }
             else
             {
-                DoExitWin(EWX_FORCEIFHUNG | EWX_SHUTDOWN);
+                return DoExitWin(EWX_FORCEIFHUNG | EWX_SHUTDOWN);
             }
         }
 
-        public static void Shutdown()
+        public static bool Shutdown()
         {
-            Shutdown(false);
+            return Shutdown(false);
         }
 
-        public static void Logoff(bool force)
+        public static bool Logoff(bool force)
         {
             if (force == true)
             {
-                DoExitWin(EWX_FORCE | EWX_LOGOFF);
+                return DoExitWin(EWX_FORCE | EWX_LOGOFF);
             }
             else
             {
-                DoExitWin(EWX_FORCEIFHUNG);
+                return DoExitWin(EWX_FORCEIFHUNG);
             }
         }
 
-        public static void Logoff()
+        public static bool Logoff()
         {
-            Logoff(false);
+            return Logoff(false);
         }
 
     }

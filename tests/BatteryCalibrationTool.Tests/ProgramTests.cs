@@ -39,6 +39,9 @@ namespace BatteryCalibrationTool.Tests
             Assert.Equal(0, Notebook.Get("timeshift"));
             Assert.Equal(1, Notebook.Get("batterycare"));
             Assert.Equal(0x12, Notebook.Get("exitwindows"));
+
+            Notebook.Set("ac=1", "battery=1", "exitrefused=1");
+            Assert.Equal(1, Run("calibrate", out output));
         }
 
         [Fact]
