@@ -711,8 +711,8 @@ namespace BatteryCalibrationTool
             {
                 try
                 {
-                    // Insert the XML Declaration.
-                    if (xmlDecl != null)
+                    // Insert the XML Declaration, unless the document already has one.
+                    if (xmlDecl != null && !xmlDoc.InnerXml.Contains("<?xml"))
                     {
                         xmlDoc.InsertBefore(xmlDecl, xmlDoc.DocumentElement);
                     }

@@ -162,6 +162,10 @@ namespace BatteryCalibrationTool.Tests
             xmlWrapper.Standalone = true;
             Assert.Equal("<?xml version=\"1.0\" encoding=\"utf-8\" standalone=\"yes\"?><r><a>two</a></r>",
                 xmlWrapper.SaveXmlToString());
+
+            XMLWrapper declaredWrapper = Load("<?xml version=\"1.0\"?><r />");
+            declaredWrapper.Encoding = "utf-8";
+            Assert.Equal("<?xml version=\"1.0\"?><r />", declaredWrapper.SaveXmlToString());
         }
 
         [Fact]
